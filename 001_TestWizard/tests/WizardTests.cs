@@ -76,6 +76,17 @@ namespace TestWizard.Tests {
         }
 
         [Fact]
+        public void IniWriterReplacesKeysWithoutCaseAndKeepsTheRest() {
+            string file = wizData.destDir + @"\rules.ini";
+            File.WriteAllText(file, "; kept\n[A]\nx=1\n\n[B]\ny=2\n");
+            ini.IniFile writer = new ini.IniFile(file);
+            writer.IniWriteValue("a", "X", "3");
+            writer.IniWriteValue("B", "z", "4");
+            writer.IniWriteValue("C", "w", "5");
+            Assert.Equal(new[] { "; kept", "[A]", "X=3", "", "[B]", "y=2", "z=4", "[C]", "w=5" }, File.ReadAllLines(file));
+        }
+
+        [Fact]
         public void DsnDescribesTheDemoDataSource() {
             makeCabFile.makeCabFile.MakeDSN(wizData);
             Assert.Equal(new[] { "uid=dba", "pwd=sql", "enginename=demo", "databasename=demo",
