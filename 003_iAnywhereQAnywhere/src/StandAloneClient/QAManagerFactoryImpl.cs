@@ -11,7 +11,7 @@ namespace iAnywhere.QAnywhere.StandAloneClient
         {
         public override QAManager CreateQAManager(string iniFile)
             {
-            return new QAManagerImpl(ReadProperties(iniFile));
+            return CreateQAManager(ReadProperties(iniFile));
             }
 
         public override QAManager CreateQAManager(Hashtable properties)
@@ -21,12 +21,12 @@ namespace iAnywhere.QAnywhere.StandAloneClient
 
         public override QAManager CreateQAManager()
             {
-            return new QAManagerImpl(new Hashtable());
+            return CreateQAManager(new Hashtable());
             }
 
         public override QATransactionalManager CreateQATransactionalManager(string iniFile)
             {
-            return new QATransactionalManagerImpl(ReadProperties(iniFile));
+            return CreateQATransactionalManager(ReadProperties(iniFile));
             }
 
         public override QATransactionalManager CreateQATransactionalManager(Hashtable properties)
@@ -36,7 +36,7 @@ namespace iAnywhere.QAnywhere.StandAloneClient
 
         public override QATransactionalManager CreateQATransactionalManager()
             {
-            return new QATransactionalManagerImpl(new Hashtable());
+            return CreateQATransactionalManager(new Hashtable());
             }
 
         /// <summary>
