@@ -952,10 +952,9 @@ namespace iAnywhere.QAnywhere.ClientImpl
 						ArrayList list = new ArrayList();
 						while(reader.Read())
 						{
-							// Null values are skipped. GetValue returns DBNull for SQL NULL, so
-							// those rows are still added.
+							// Null values are skipped. GetValue returns DBNull for SQL NULL.
 							object obj = reader.GetValue(0);
-							if ( obj == null )
+							if ( obj == null || obj == DBNull.Value )
 								continue;
 							list.Add(obj);
 						}
@@ -1018,7 +1017,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 						} 
 						else 
 						{
-							throw new NotFoundException(filter.ToString());
+							throw new NotFoundException(filter == null ? "null" : filter.ToString());
 						}
 					}
 					finally 
@@ -1082,7 +1081,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 						} 
 						else 
 						{
-							throw new NotFoundException(filter.ToString());
+							throw new NotFoundException(filter == null ? "null" : filter.ToString());
 						}
 					}
 					finally 
