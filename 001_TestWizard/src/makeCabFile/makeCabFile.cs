@@ -210,8 +210,8 @@ namespace makeCabFile {
                 switch (reader.NodeType) {
                     case XmlNodeType.Element:
                         // The enclosing feature is pushed for every element, not only features,
-                        // and popped at its end element. This restores the parent's settings once
-                        // a feature closes.
+                        // and popped at its end element, or below for an empty element, which has
+                        // none. This restores the parent's settings once a feature closes.
                         s.Push(thisFeature);
                         if (reader.Name == "feature" || reader.Name == "subfeature") { // actually only need to see if we are checked or not
                             thisFeature.id=reader.GetAttribute("id");
@@ -274,6 +274,9 @@ namespace makeCabFile {
                                 }
                             }
                         }
+                        if (reader.IsEmptyElement) {
+                            thisFeature=s.Pop();
+                        }
                         break;
                     case XmlNodeType.Text:
                         Console.WriteLine(reader.Value);
@@ -287,6 +290,7 @@ namespace makeCabFile {
                         break;
                 }
             } // while reader
+            reader.Close();
         } //AddFiles
     } //class makeCabFile
 }
