@@ -54,14 +54,14 @@ namespace TestWizard {
                     case XmlNodeType.Element:
                         if (reader.Name=="feature")
                         {
-                            // Features that are hidden or not cedeploy get no node. Their children
-                            // are still read and may attach to an older node left at the parent
-                            // depth.
+                            // Features that are hidden or not cedeploy get no node, and clear the
+                            // slot at their depth, so their children are shown as roots below.
+                            treenodes[reader.Depth]=null;
                             if (reader.GetAttribute("hidden") != "true") 
                             {
                                 if (reader.GetAttribute("cedeploy") != "true") 
                                 {
-                                    // any child nodes will also skip
+                                    // no node for this feature
                                     toplevel=false;
                                 } else {
                                     toplevel=true;
@@ -136,7 +136,7 @@ namespace TestWizard {
                         break;
                 }
             }
-          
+            reader.Close();
         }
       
         /// <summary>
