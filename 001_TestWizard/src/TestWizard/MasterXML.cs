@@ -104,8 +104,7 @@ namespace TestWizard {
                                         treeView1.Nodes.Add(tn);
                                         
                                     } else {
-                                        TreeNode parent;
-                                        parent=treenodes[reader.Depth-1];
+                                        TreeNode parent=treenodes[reader.Depth-1];
                                         // With no node recorded at the parent depth, the feature
                                         // is shown as a root instead of being dropped.
                                         if (parent != null)
@@ -117,10 +116,8 @@ namespace TestWizard {
                                     }
                                 }
                             } else {
-                                string id;
-                                id = reader.GetAttribute("id");
                                 // A hidden id is recorded even when the feature is not cedeploy.
-                                hidden.Add(id);
+                                hidden.Add(reader.GetAttribute("id"));
                                 if (toplevel == true) {
                                     toplevel=false;
                                 }

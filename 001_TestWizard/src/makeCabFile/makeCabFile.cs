@@ -38,10 +38,9 @@ namespace makeCabFile {
             // This is the 32-bit application registry view on 64-bit Windows. It is tried only
             // when the native path has no entry.
             const string keyName2= "HKEY_LOCAL_MACHINE\\Software\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\App Paths\\CEAPPMGR.EXE";
-            object value = new object();
             // Reads the key's default value, which holds the full path of the executable. It
             // returns null when the key or the value is absent.
-            value = Registry.GetValue(keyName, null, null);
+            object value = Registry.GetValue(keyName, null, null);
             if (value == null) {
                 value = Registry.GetValue(keyName2, null, null);
             }
