@@ -302,10 +302,10 @@ namespace iAnywhere.QAnywhere.ClientImpl
 			BeanRepositoryTransaction transaction = factory.StartTransaction();
 			try
 			{
-				object ans = GetBytes(valueExpr, filter, paramz, offset, length, dest, transaction);
+				long ans = GetBytes(valueExpr, filter, paramz, offset, length, dest, transaction);
 				transaction.Commit();
 				ok = true;
-				return (long)ans;
+				return ans;
 			}
 			finally
 			{
@@ -578,7 +578,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 				AddDefaultFilter(buf);
 				// When a standard filter exists, AddDefaultFilter has already written " where ",
 				// so the caller's filter is joined with " and ".
-				AddFilterToStatement(buf, filter, (standardFilter == null ? true : false));
+				AddFilterToStatement(buf, filter, standardFilter == null);
 			}
 			buf.Append(" ) ");
 
@@ -594,7 +594,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 				using (IDbCommand cmd = conn.CreateCommand())
 				{
 					
-					cmd.CommandText = buf.ToString();;
+					cmd.CommandText = buf.ToString();
 					BindParameters(cmd, paramz, 0);
 					// This command is used only to bind parameters and then read back the SQL
 					// text. The parameters are not placed into that text, so the returned
@@ -681,7 +681,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 			{
 				AddDefaultFromClause(builder);
 				AddDefaultFilter(builder);
-				AddFilterToStatement(builder, filter, (standardFilter == null ? true : false));
+				AddFilterToStatement(builder, filter, standardFilter == null);
 			}
 			builder.Append(" FOR READ ONLY ");
 			try
@@ -826,7 +826,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 			{
 				AddDefaultFromClause(builder);
 				AddDefaultFilter(builder);
-				AddFilterToStatement(builder, filter, (standardFilter == null ? true : false));
+				AddFilterToStatement(builder, filter, standardFilter == null);
 			}
 			builder.Append(" FOR READ ONLY ");
 			try
@@ -907,7 +907,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 				builder.Append(filter.ExtendedFrom);
 			}
 			AddDefaultFilter(builder);
-			AddFilterToStatement(builder, filter, (standardFilter == null ? true : false));
+			AddFilterToStatement(builder, filter, standardFilter == null);
 		}
 
 		public IEnumerator GetValues(string valueExpr, Filter filter, object[] paramz, bool distinct, BeanRepositoryTransaction transaction)
@@ -932,7 +932,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 			{
 				AddDefaultFromClause(builder);
 				AddDefaultFilter(builder);
-				AddFilterToStatement(builder, filter, (standardFilter == null ? true : false));
+				AddFilterToStatement(builder, filter, standardFilter == null);
 			}
 			builder.Append(" FOR READ ONLY ");
 			try
@@ -995,7 +995,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 			builder.Append(valueExpr);
 			AddDefaultFromClause(builder);
 			AddDefaultFilter(builder);
-			AddFilterToStatement(builder, filter, (standardFilter == null ? true : false));
+			AddFilterToStatement(builder, filter, standardFilter == null);
 			builder.Append(" FOR READ ONLY ");
 			try
 			{
@@ -1051,7 +1051,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 			builder.Append(valueExpr);
 			AddDefaultFromClause(builder);
 			AddDefaultFilter(builder);
-			AddFilterToStatement(builder, filter, (standardFilter == null ? true : false));
+			AddFilterToStatement(builder, filter, standardFilter == null);
 			builder.Append(" FOR READ ONLY ");
 			try
 			{
