@@ -12,7 +12,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 		{
 			if (ex is BeanRepositoryException)
 			{
-				throw (BeanRepositoryException)ex;
+				throw ex;
 			}
 			throw new BeanRepositoryException(ex.Message);
 		}
